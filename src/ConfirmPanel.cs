@@ -1,0 +1,67 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UI;
+using UnityEngine.EventSystems;
+using System;
+
+/// <summary>
+/// 通用：确认面板
+/// </summary>
+public class ConfirmPanel: UIScene
+{
+    string desc;
+    Action<bool> callbackAction;
+
+    /// <summary>
+    /// Reopening replaces the pending callback, so only the latest caller is answered.
+    /// </summary>
+    public static void OpenWith(string _desc, Action<bool> _callbackAction)
+    {
+        var panel = UIManager.Instance.FindOrOpenScene<ConfirmPanel>();
+        panel.SetData(_desc, _callbackAction);
+    }
+
+    public override string PrefabPath { get { return "UI/Panel/Common/ConfirmPanel"; } }
+    public override SceneGroup Group { get { return SceneGroup.POP; } }
+    
+    protected override void OnUIResLoaded()
+    {
+        rootTransform.Find("BtnYes").GetComponent<Button>().onClick.AddListener(BtnYesClick);
+        rootTransform.Find("BtnNo").GetComponent<Button>().onClick.AddListener(BtnNoClick);
+        // Covers text set before the prefab finished loading; SetData covers the loaded case.
+        rootTransform.Find("TxtDesc").GetComponent<Text>().text = desc;
+    }
+
+    void SetData(string _desc, Action<bool> _callbackAction = null)
+    {
+        callbackAction = _callbackAction;
+        desc = _desc;
+        if (HasLoaded)
+        {
+            rootTransform.Find("TxtDesc").GetComponent<Text>().text = desc;
+        }
+    }
+
+    private void BtnYesClick()
+    {
+        // The callback runs before the panel closes; OnClose then drops it so it cannot fire
+        // twice.
+        if (callbackAction != null) {
+            callbackAction(true);
+        }
+        UIManager.Instance.CloseScene(this);
+    }
+
+    private void BtnNoClick()
+    {
+        if (callbackAction != null) {
+            callbackAction(false);
+        }
+        UIManager.Instance.CloseScene(this);
+    }
+
+    protected override void OnClose()
+    {
+        callbackAction = null;
+    }
+}
