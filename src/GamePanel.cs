@@ -12,6 +12,7 @@ public class GamePanel : UI.UIScene
     public override UI.SceneGroup Group { get { return UI.SceneGroup.FIRST; } }
     public static GamePanel Panel { get; private set; }
     public State currState { get; private set; }
+    public enum State { GenMonster, WaitLine, Fire, Over }
 
     public bool pause;
 
@@ -653,6 +654,7 @@ public class GamePanel : UI.UIScene
 
                     transFirer.localPosition = new Vector3(nextFirerX, -1155, 0);
                     nextFirerX = int.MaxValue;
+                    return;
                 }
                 else
                 {

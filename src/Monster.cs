@@ -1,4 +1,5 @@
 using UnityEngine;
+using UI;
 using UnityEngine.UI;
 
 /// <summary>
@@ -93,8 +94,8 @@ public class Monster
         Config.CfgMonster monster = Config.CfgMonster.Get(monsterCfgId);
         // Size is 120 units per size step and the collision radius is 50 per step.
         transform.sizeDelta = new Vector2(120 * monster.size, 120 * monster.size);
-        // The boss layout is applied when size is 2 but never reset, so a reused size 2 instance
-        // keeps the offset for later monsters.
+        // The boss offset is applied when size is 2 and cleared otherwise, as instances are reused.
+        bossOffset = Vector2.zero;
         if (monster.size == 2)
         {
             //2号怪物在上层被遮挡，boss需要往下移动

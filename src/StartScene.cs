@@ -12,6 +12,7 @@ public class StartScene : MonoBehaviour
     void Start()
     {
         ClientProxy.Create();
+        AdMobUtil.Init();
         // Configs are initialised before sound and game data, which are set up after them.
         ConfigManager.Instance.Initialize();
         SoundSystem.Instance.Initialize();

@@ -1,0 +1,7 @@
+namespace Network.Messages
+{
+    public enum MessageType
+    {
+        MSG_Undefined = 0,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Xft
+{
+    public enum WRAP_TYPE
+    {
+        ONCE,
+        LOOP,
+        PINGPONG
+    }
+}
