@@ -725,7 +725,9 @@ public class GamePanel : UI.UIScene
                     // 打开通关界面
                     TimerUtil.SetTimeOut(1, () =>
                      {
-                         Singleton<UI.UIManager>.Instance.FindOrOpenScene<ResultPanel>();
+                         // On a loss HurtWall's timer opens them too; a tap may have started the close.
+                         if (waitTurnDir == 0)
+                             Singleton<UI.UIManager>.Instance.FindOrOpenScene<ResultPanel>();
                      });
                 }
 
