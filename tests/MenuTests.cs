@@ -3,17 +3,10 @@ using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 public class MenuTests
 {
-    static GameManager Game => GameManager.Instance;
-
-    static Action Do(Action action) => action;
-
-    static Transform Find<T>(string path) where T : UIScene => UIManager.Instance.FindScene<T>().rootTransform.Find(path);
-
-    static string TextOf<T>(string path) where T : UIScene => Find<T>(path).GetComponent<Text>().text;
-
     [Fact]
     public void BulletsShowStatesOpenInfoAndUnlock()
     {

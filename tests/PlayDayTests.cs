@@ -4,18 +4,11 @@ using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 public class PlayDayTests
 {
-    static GameManager Game => GameManager.Instance;
-
-    static Action Do(Action action) => action;
-
     static T Scene<T>() where T : UIScene => UIManager.Instance.FindScene<T>();
-
-    static Transform Find<T>(string path) where T : UIScene => Scene<T>().rootTransform.Find(path);
-
-    static string TextOf<T>(string path) where T : UIScene => Find<T>(path).GetComponent<Text>().text;
 
     // Opens the day, pokes it, then plays the rounds: each waits (frame by frame) for the aim or the results,
     // then aims above the firer and releases; once more it waits for the results, which a press closes.

@@ -3,10 +3,23 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using UI;
 using UnityEngine;
+using UnityEngine.UI;
 
 static class TestGame
 {
+    public static GameManager Game => GameManager.Instance;
+
+    /// <summary>
+    /// Marks a lambda as a step of Run.
+    /// </summary>
+    public static Action Do(Action action) => action;
+
+    public static Transform Find<T>(string path) where T : UIScene => UIManager.Instance.FindScene<T>().rootTransform.Find(path);
+
+    public static string TextOf<T>(string path) where T : UIScene => Find<T>(path).GetComponent<Text>().text;
+
     /// <summary>
     /// Points the saves at a new empty folder.
     /// </summary>
