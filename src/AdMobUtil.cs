@@ -25,8 +25,7 @@ public static class AdMobUtil
 
         //创建广告--------------------------
         rewardAd = RewardBasedVideoAd.Instance;
-        // The reward ad is a shared instance. It is requested only after a reward has been
-        // granted, not during Init.
+        // The reward ad is a shared instance. It is requested here and again after each reward.
         rewardAd.OnAdFailedToLoad += HandleRewardFailedToLoad;
         rewardAd.OnAdRewarded += HandleRewardRewarded;
         
@@ -38,6 +37,7 @@ public static class AdMobUtil
         bannerAd.OnAdFailedToLoad += HandleBannerOnAdFailedToLoad;
 
         //预加载广告
+        RequestReward();
         RequestInterstitial();
         RequestBanner();
     }

@@ -342,6 +342,7 @@ public class Chessboard
                 var cell = GetChessboardCell(i, j);
                 if (cell.mergeFlag == 0) {
                     cell.level = 1;
+                    cell.exPower = 0;
                     cell.type = Random.Range(0, 1000) % 3;
 
                     //上方的单元格均下降一行

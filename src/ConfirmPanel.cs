@@ -44,20 +44,22 @@ public class ConfirmPanel: UIScene
 
     private void BtnYesClick()
     {
-        // The callback runs before the panel closes; OnClose then drops it so it cannot fire
-        // twice.
-        if (callbackAction != null) {
-            callbackAction(true);
-        }
+        // The panel closes before the callback runs, so the callback may open a new confirmation;
+        // OnClose drops the field so it cannot fire twice.
+        Action<bool> callback = callbackAction;
         UIManager.Instance.CloseScene(this);
+        if (callback != null) {
+            callback(true);
+        }
     }
 
     private void BtnNoClick()
     {
-        if (callbackAction != null) {
-            callbackAction(false);
-        }
+        Action<bool> callback = callbackAction;
         UIManager.Instance.CloseScene(this);
+        if (callback != null) {
+            callback(false);
+        }
     }
 
     protected override void OnClose()

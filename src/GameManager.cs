@@ -272,13 +272,14 @@ public class GameManager : Singleton<GameManager>
 
         missBoxNum++;
         currLevelWallHP -= damage;
-        // HP is clamped at 0 and the result panel opens after a 1 second delay; a later hit while
-        // at 0 schedules another delayed open.
+        // HP is clamped at 0 and the result panel opens after a 1 second delay, unless the day was
+        // quit or restarted meanwhile; a later hit while at 0 schedules another delayed open.
         if (currLevelWallHP <= 0) {
             currLevelWallHP = 0;
             TimerUtil.SetTimeOut(1f, () =>
             {
-                UIManager.Instance.FindOrOpenScene<ResultPanel>();
+                if (GamePanel.Panel != null && GamePanel.Panel.currState == GamePanel.State.Over)
+                    UIManager.Instance.FindOrOpenScene<ResultPanel>();
             });
         }
         // Assumes GamePanel is open; FindScene returning null would throw here.

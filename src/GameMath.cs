@@ -158,7 +158,7 @@ public static class GameMath
         else
         {
             // A corner hit reflects about the centre-to-bullet normal and renormalises.
-            bullet.dir = Vector2.Reflect(bullet.dir, bullet.pos - monster.pos);
+            bullet.dir = Vector2.Reflect(bullet.dir, (bullet.pos - monster.pos).normalized);
             bullet.dir.Normalize();
         }
         

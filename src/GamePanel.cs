@@ -725,8 +725,9 @@ public class GamePanel : UI.UIScene
                     // 打开通关界面
                     TimerUtil.SetTimeOut(1, () =>
                      {
-                         // On a loss HurtWall's timer opens them too; a tap may have started the close.
-                         if (waitTurnDir == 0)
+                         // On a loss HurtWall's timer opens them too; a tap may have started the close,
+                         // and the day may have been quit or restarted.
+                         if (Panel == this && currState == State.Over && waitTurnDir == 0)
                              Singleton<UI.UIManager>.Instance.FindOrOpenScene<ResultPanel>();
                      });
                 }

@@ -67,12 +67,18 @@ public class Monster
     /// </summary>
     Vector2 bossOffset = Vector2.zero;
     /// <summary>
+    /// 血条的原始大小和位置，boss调整后还原
+    /// </summary>
+    Vector2 sliderSize, sliderPos;
+    /// <summary>
     /// Requires child objects "Slider", "Slider/Text", "Text" and "BoxImage" on the prefab.
     /// </summary>
     public Monster(RectTransform t)
     {
         transform = t;
         slider = transform.Find("Slider").GetComponent<Slider>();
+        sliderSize = (slider.transform as RectTransform).sizeDelta;
+        sliderPos = (slider.transform as RectTransform).anchoredPosition;
         text = transform.Find("Slider/Text").GetComponent<Text>();
 
         textHurt = (transTextHurt = transform.Find("Text")).GetComponent<Text>();
@@ -94,8 +100,10 @@ public class Monster
         Config.CfgMonster monster = Config.CfgMonster.Get(monsterCfgId);
         // Size is 120 units per size step and the collision radius is 50 per step.
         transform.sizeDelta = new Vector2(120 * monster.size, 120 * monster.size);
-        // The boss offset is applied when size is 2 and cleared otherwise, as instances are reused.
+        // The boss layout is applied when size is 2 and reset otherwise, as instances are reused.
         bossOffset = Vector2.zero;
+        (slider.transform as RectTransform).sizeDelta = sliderSize;
+        (slider.transform as RectTransform).anchoredPosition = sliderPos;
         if (monster.size == 2)
         {
             //2号怪物在上层被遮挡，boss需要往下移动

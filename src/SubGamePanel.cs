@@ -202,6 +202,7 @@ public class SubGamePanel : UIScene
             }
             arrCellShow[i].imgBg.overrideSprite = ResManager.Instance.GetSprite("UIRes/BgPopGroup" + arrCellShow[i].cell.level);
             arrCellShow[i].imgGr.overrideSprite = ResManager.Instance.GetSprite("Item/Icn" + ChessboardCell.GetBodyResEx(arrCellShow[i].cell.type) + "00" + arrCellShow[i].cell.level);
+            arrCellShow[i].imgBg.color = Color.white;
         }
     }
 
@@ -233,6 +234,7 @@ public class SubGamePanel : UIScene
             }
             arrCellShow[i].imgBg.overrideSprite = ResManager.Instance.GetSprite("UIRes/BgPopGroup" + arrCellShow[i].cell.level);
             arrCellShow[i].imgGr.overrideSprite = ResManager.Instance.GetSprite("Item/Icn" + ChessboardCell.GetBodyResEx(arrCellShow[i].cell.type) + "00" + arrCellShow[i].cell.level);
+            arrCellShow[i].imgBg.color = Color.white;
         }
     }
 

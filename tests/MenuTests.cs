@@ -108,12 +108,17 @@ public class MenuTests
     public void AdGivesHeartsOrAsksToRetry()
     {
         TestGame.NewSave();
+        var answers = new System.Collections.Generic.List<bool>();
         string[] shows = TestGame.Run(
+            Do(() => Assert.True(AdMobUtil.ShowRewardAds())),
             "click HeadPlane/Money", "show", "click BtnNo",
             Do(() => GoogleMobileAds.Api.MobileAds.FailLoads = true),
             "click HeadPlane/Money", "click BtnYes",
             Do(() => Assert.Equal(200, PlayerPrefs.GetInt("goldNum"))),
-            "show", "click HeadPlane/Money", "click BtnYes", "show").Split("music:");
+            "show", "click HeadPlane/Money", "click BtnYes", "show",
+            Do(() => ConfirmPanel.OpenWith("一", b => ConfirmPanel.OpenWith("二", answers.Add))),
+            "click BtnYes", "click BtnNo").Split("music:");
+        Assert.Equal(new[] { false }, answers);
         Assert.Contains("\"去观看一次广告，换取200爱心\"", shows[0]);
         Assert.Contains("moneyNum @655,1284 \"200\"", shows[1]);
         Assert.DoesNotContain("SysInfoPanel", shows[1]);

@@ -71,7 +71,11 @@ public class NetworkTests
     {
         public int Value;
         public override int Serialize(BinaryWriter s) => 0;
-        public override int Deserialize(BinaryReader s) => 0;
+        public override int Deserialize(BinaryReader s)
+        {
+            Value = s.ReadInt32();
+            return 4;
+        }
         public override MessageType GetId() => (MessageType)1001;
         public static new BaseMessage Create(BinaryReader s) => new MessageA { Value = s.ReadInt32() };
     }
@@ -103,6 +107,7 @@ public class NetworkTests
         var first = (MessageA)MessageFactory.Create(a, Reader(7));
         Assert.Equal(7, first.Value);
         Assert.Same(first, MessageFactory.Create(a, Reader(8)));
+        Assert.Equal(8, first.Value);
         Assert.IsType<MessageB>(MessageFactory.Create(b, null));
         Assert.Null(MessageFactory.Create(c, null));
         MessageFactory.RegisterMessageId(c, MessageC.Create);

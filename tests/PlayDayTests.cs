@@ -87,6 +87,17 @@ public class PlayDayTests
     }
 
     [Fact]
+    public void LastBoxesHittingTheWallStillEndTheDay()
+    {
+        TestGame.NewSave();
+        PlayDay(30, () =>
+        {
+            Game.SetBulletPower(1, 0);
+            Game.currLevelWallHP = 1000;
+        }, () => Assert.Equal((2, 20), (Game.currLevel, Game.currStep)));
+    }
+
+    [Fact]
     public void BouncesAndWallDamageFollowTheRules()
     {
         TestGame.NewSave();
@@ -94,8 +105,10 @@ public class PlayDayTests
         {
             GamePanel panel = UIManager.Instance.FindOrOpenScene<GamePanel>();
             var monster = new Monster(panel.rootTransform.Find("Monster") as RectTransform);
+            monster.Init(4, 1);
             monster.Init(1, 1);
             monster.SetPos(0, 2);
+            Assert.Equal((new Vector2(-4, -139.5f), new Vector2(100, 20)), (monster.pos, (monster.transform.Find("Slider") as RectTransform).sizeDelta));
             var bullet = new Bullet(panel.rootTransform.Find("Bullet") as RectTransform);
             Action<float, float, Vector2, Vector2> bounce = (x, y, dir, expected) =>
             {
@@ -106,7 +119,7 @@ public class PlayDayTests
             };
             bounce(-70, 10, new Vector2(0.6f, 0.8f), new Vector2(-0.76f, 0.64f));
             bounce(10, -70, new Vector2(0.6f, 0.8f), new Vector2(0.42f, -0.98f));
-            bounce(-50, -50, new Vector2(0.6f, 0.8f), new Vector2(-0.7071f, -0.7071f));
+            bounce(-50, -50, new Vector2(0.6f, 0.8f), new Vector2(-0.8f, -0.6f));
             bounce(-70, 0, new Vector2(0.8f, 0.02f), new Vector2(-0.804f, -0.08f));
             bullet.SetPosAndDir(monster.pos + new Vector2(0, -70), new Vector2(1, 0));
             Assert.True(GameMath.IsBulletMoveToMonster(bullet, monster));
@@ -144,11 +157,13 @@ public class PlayDayTests
             {
                 Assert.Null(Scene<LevelPausePanel>());
                 Assert.Equal((GamePanel.State.WaitLine, 2), (GamePanel.Panel.currState, Game.currStep));
-                Game.currLevelWallHP = 3;
+                Game.HurtWall(10);
             }),
             "click BtnBack", "click Btn1",
             Do(() => Assert.Equal((1, 10, false), (Game.currStep, Game.currLevelWallHP, GamePanel.Panel.pause))),
-            "click BtnBack", "click Btn2", "wait 1",
-            Do(() => Assert.Null(Scene<GamePanel>())));
+            "wait 1.5",
+            Do(() => Game.HurtWall(10)),
+            "click BtnBack", "click Btn2", "wait 1.5",
+            Do(() => Assert.Equal((null, null), (Scene<GamePanel>(), Scene<ResultPanel>()))));
     }
 }

@@ -124,7 +124,7 @@ namespace Database
 
         public void Write(byte[] sourceData, int sourceIndex, int length)
         {
-            Array.Copy(sourceData, 0, _bt, position, length);
+            Array.Copy(sourceData, sourceIndex, _bt, position, length);
             position += length;
             if (position > _length)
             {

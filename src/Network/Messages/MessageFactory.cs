@@ -111,8 +111,8 @@ namespace Network.Messages
 			int id = (int)_id;
 			BaseMessage message;
 			Item item;
-			// Only the first message for an id is built from s; later calls return that same
-			// instance without reading s. Unregistered ids return null and are not cached.
+			// Only the first message for an id is built from s; later calls read s into that same
+			// instance. Unregistered ids return null and are not cached.
 			if (!dictItemCache.TryGetValue(id, out message))
 			{
 				if (items.TryGetValue(id, out item))
@@ -120,6 +120,10 @@ namespace Network.Messages
 					message = item.create(s);
 					dictItemCache.Add(id, message);
 				}
+			}
+			else
+			{
+				message.Deserialize(s);
 			}
 			return message;
 		}
