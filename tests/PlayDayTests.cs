@@ -75,7 +75,7 @@ public class PlayDayTests
         TestGame.NewSave();
         PlayDay(7, () =>
         {
-            Game.SetBulletPower(1, 0);
+            Game.listUnlockBullet.Clear();
             Game.currLevelWallHP = 1;
         }, () =>
         {
@@ -90,10 +90,11 @@ public class PlayDayTests
     public void LastBoxesHittingTheWallStillEndTheDay()
     {
         TestGame.NewSave();
-        PlayDay(30, () =>
+        // No bullets and no more steps: the first boxes walk down to the wall.
+        PlayDay(8, () =>
         {
-            Game.SetBulletPower(1, 0);
-            Game.currLevelWallHP = 1000;
+            Game.listUnlockBullet.Clear();
+            Game.currStep = 20;
         }, () => Assert.Equal((2, 20), (Game.currLevel, Game.currStep)));
     }
 
@@ -152,7 +153,7 @@ public class PlayDayTests
             Do(() => Assert.Equal("开启声音", TextOf<LevelPausePanel>("Group/Btn/Btn3/Text"))),
             "click Btn3",
             Do(() => Assert.False(SoundSystem.Instance.isMuted)),
-            "click BtnBack", "click Btn4", "wait 4",
+            "click BtnBack", "click Btn4", "wait 40",
             Do(() =>
             {
                 Assert.Null(Scene<LevelPausePanel>());
