@@ -102,13 +102,13 @@ public class Monster
         transform.sizeDelta = new Vector2(120 * monster.size, 120 * monster.size);
         // The boss layout is applied when size is 2 and reset otherwise, as instances are reused.
         bossOffset = Vector2.zero;
-        (slider.transform as RectTransform).sizeDelta = sliderSize;
-        (slider.transform as RectTransform).anchoredPosition = sliderPos;
+        var rectSliderTrans = slider.transform as RectTransform;
+        rectSliderTrans.sizeDelta = sliderSize;
+        rectSliderTrans.anchoredPosition = sliderPos;
         if (monster.size == 2)
         {
             //2号怪物在上层被遮挡，boss需要往下移动
             //往下移动与血量显示冲突，所以血条也调整
-            var rectSliderTrans = slider.transform as RectTransform;
             rectSliderTrans.sizeDelta = new Vector2(160, 30);
             rectSliderTrans.anchoredPosition = Vector3.down * 80;
             bossOffset = new Vector2(62, 56);
