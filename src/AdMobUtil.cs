@@ -88,7 +88,7 @@ public static class AdMobUtil
     }
 
     //显示插屏广告
-    public static bool ShowleInterstitialAds()
+    public static bool ShowInterstitialAds()
     {
         bool isLoad = interstitialAd.IsLoaded();
         if (isLoad)

@@ -32,7 +32,7 @@ public class GameManager : Singleton<GameManager>
     /// <summary>
     /// 本局获得的金币量
     /// </summary>
-    public int currLevelGetDoldNum;
+    public int currLevelGetGoldNum;
     /// <summary>
     /// 本局合成的箱子数量
     /// </summary>
@@ -255,7 +255,7 @@ public class GameManager : Singleton<GameManager>
     public void ResetLevelData() {
         currStep = 0;
         currLevelWallHP = wallTotalHP;
-        currLevelGetDoldNum = 0;
+        currLevelGetGoldNum = 0;
         totalBoxNum = 0;
         missBoxNum = 0;
     }

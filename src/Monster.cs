@@ -217,7 +217,7 @@ public class Monster
             // Gold depends on max HP, not on the damage dealt.
             int getGold = GameMath.GetGold(this.maxBlood);
             GameManager.Instance.goldNum += getGold;
-            GameManager.Instance.currLevelGetDoldNum += getGold;
+            GameManager.Instance.currLevelGetGoldNum += getGold;
 
             GamePanel panelGame = UIManager.Instance.FindScene<GamePanel>();
             panelGame.ShowAddMoneyEffect(pos, monster.type > 1);

@@ -81,15 +81,15 @@ public class ResultPanel : UIScene {
           
         // The counter starts 50 below the gold earned, so the count-up lasts at most 50 frames;
         // smaller amounts count up from 0.
-        if (Singleton<GameManager>.Instance.currLevelGetDoldNum > 50) {
-            goldNum = Singleton<GameManager>.Instance.currLevelGetDoldNum - 50;
+        if (Singleton<GameManager>.Instance.currLevelGetGoldNum > 50) {
+            goldNum = Singleton<GameManager>.Instance.currLevelGetGoldNum - 50;
         }
 
     }
 
     public override void Tick (float delta) {
         // Goes up by one each frame, not by time, so how long it takes depends on frame rate.
-        if (goldNum < Singleton<GameManager>.Instance.currLevelGetDoldNum) {
+        if (goldNum < Singleton<GameManager>.Instance.currLevelGetGoldNum) {
             goldNum ++;
             txtMoney.text = goldNum.ToString();
         }

@@ -64,7 +64,7 @@ public class PlayDayTests
                 Host.RunFrame();
             }
             int hp = Game.currLevelWallHP;
-            Assert.Equal(Game.currLevelGetDoldNum.ToString(), TextOf<ResultPanel>("TxtMoney"));
+            Assert.Equal(Game.currLevelGetGoldNum.ToString(), TextOf<ResultPanel>("TxtMoney"));
             Assert.Equal(new[] { true, hp >= 7, hp == 10 }, Array.ConvertAll(new[] { 1, 2, 3 }, i => Find<ResultPanel>("Group/Star" + i + "/Star").gameObject.activeSelf));
         });
     }

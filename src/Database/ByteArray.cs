@@ -102,9 +102,9 @@ namespace Database
 
         public void Write(long v)
         {
-            var hight = (int) (v / MAX_EXCEL_INT);
+            var high = (int) (v / MAX_EXCEL_INT);
             var low = (int) (v % MAX_EXCEL_INT);
-            Write(hight);
+            Write(high);
             Write(low);
         }
 
@@ -327,9 +327,9 @@ namespace Database
 
         public long Read_long()
         {
-            long hight = Read_int();
+            long high = Read_int();
             long low = Read_int();
-            long v = hight * MAX_EXCEL_INT + low;
+            long v = high * MAX_EXCEL_INT + low;
             return v;
         }
 
