@@ -24,9 +24,9 @@ public class BulletPanel : UIScene
 
     private Transform transListRoot;
     private GameObject goMemberPrefab;
-    private List<GameObject> listGoBtn1 = new List<GameObject>();
-    private List<GameObject> listGoBtn2 = new List<GameObject>();
-    private List<GameObject> listGoBtn3 = new List<GameObject>();
+    private List<GameObject> listGoBtnLevelUp = new List<GameObject>();
+    private List<GameObject> listGoBtnUnlock = new List<GameObject>();
+    private List<GameObject> listGoBtnLocked = new List<GameObject>();
     private List<Text> listTxtDesc = new List<Text>();
     private Text txtPower;
     private Text txtStep;
@@ -71,17 +71,17 @@ public class BulletPanel : UIScene
             // than the last one.
             go.transform.Find("Head").GetComponent<Button>().onClick.AddListener(() => {OnClickHead(id);});
             GameObject subGo = go.transform.Find("Btn1").gameObject;
-            listGoBtn1.Add(subGo);
-            Button btn1 = subGo.GetComponent<Button>();
-            btn1.onClick.AddListener(() => {OnClickLevelUp(id);});
+            listGoBtnLevelUp.Add(subGo);
+            Button btnLevelUp = subGo.GetComponent<Button>();
+            btnLevelUp.onClick.AddListener(() => {OnClickLevelUp(id);});
 
             subGo = go.transform.Find("Btn2").gameObject;
-            listGoBtn2.Add(subGo);
-            Button btn2 = subGo.GetComponent<Button>();
-            btn2.onClick.AddListener(() => {OnClickUnlock(id);});
+            listGoBtnUnlock.Add(subGo);
+            Button btnUnlock = subGo.GetComponent<Button>();
+            btnUnlock.onClick.AddListener(() => {OnClickUnlock(id);});
 
             subGo = go.transform.Find("Btn3").gameObject;
-            listGoBtn3.Add(subGo);
+            listGoBtnLocked.Add(subGo);
             // Btn3 gets no listener; it only shows the unlock day.
             Button btn3 = subGo.GetComponent<Button>();
 
@@ -112,9 +112,9 @@ public class BulletPanel : UIScene
             CfgBullet cfg = CfgBullet.listAll[i];
             //是否解锁
             bool unlocked = gm.listUnlockBullet.Contains(cfg.id);
-            listGoBtn1[i].SetActive(unlocked);
-            listGoBtn2[i].SetActive(!unlocked && cfg.unlock_level <= gm.currLevel);
-            listGoBtn3[i].SetActive(!unlocked && cfg.unlock_level > gm.currLevel);
+            listGoBtnLevelUp[i].SetActive(unlocked);
+            listGoBtnUnlock[i].SetActive(!unlocked && cfg.unlock_level <= gm.currLevel);
+            listGoBtnLocked[i].SetActive(!unlocked && cfg.unlock_level > gm.currLevel);
             // Every row shows its power, but only unlocked bullets add to the total.
             listTxtDesc[i].text = cfg.desc + " ( 战斗力：" + GameMath.GetBulletPower(cfg) + " ) ";
             if (unlocked)

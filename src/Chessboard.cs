@@ -52,11 +52,11 @@ public class Chessboard
                     for (int col = 0; col < 4; col++)
                     {
                         ChessboardCell cell = GetChessboardCell(row, col);
-                        string[] arrCell = arrStrData[row * 4 + col].Split(',');
+                        string[] arrStrCell = arrStrData[row * 4 + col].Split(',');
                         // A malformed entry throws here rather than falling back to a random
                         // board.
-                        cell.type = int.Parse(arrCell[0]);
-                        cell.level = int.Parse(arrCell[1]);
+                        cell.type = int.Parse(arrStrCell[0]);
+                        cell.level = int.Parse(arrStrCell[1]);
                     }
                 }
             }
@@ -256,28 +256,28 @@ public class Chessboard
 
     private void SetArrCheckMergeFlag() {
         //负责升级的单元格
-        ChessboardCell upgradeActor = GetArrCheckUpgradeCell();
-        if (upgradeActor == null)
+        ChessboardCell upgradeCell = GetArrCheckUpgradeCell();
+        if (upgradeCell == null)
         {
             return;
         }
         for (int i = 0; i < 4; i++)
         {
-            var actor = arrCheck[i];
-            if (actor == null) {
+            var cell = arrCheck[i];
+            if (cell == null) {
                 continue;
             }
-            if (actor == upgradeActor)
+            if (cell == upgradeCell)
             {
                 // A cell hit by several merges counts each one; extra counts become bonus power in
                 // DoMerge.
-                actor.mergeFlag = actor.mergeFlag > 0 ? actor.mergeFlag + 1 : 1;
+                cell.mergeFlag = cell.mergeFlag > 0 ? cell.mergeFlag + 1 : 1;
             }
             else
             {
                 // Other cells are marked removed (0) unless another line already picked them to
                 // upgrade.
-                actor.mergeFlag = actor.mergeFlag > 0 ? actor.mergeFlag : 0;
+                cell.mergeFlag = cell.mergeFlag > 0 ? cell.mergeFlag : 0;
             }
         }
     }

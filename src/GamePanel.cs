@@ -141,8 +141,8 @@ public class GamePanel : UI.UIScene
 
     private void InitBullet()
     {
-        var temp = rootTransform.Find("Decorate/DownPlane/MenberGroup/bullet").gameObject;
-        temp.SetActive(false);
+        var goBulletIconClone = rootTransform.Find("Decorate/DownPlane/MenberGroup/bullet").gameObject;
+        goBulletIconClone.SetActive(false);
 
         // Only unlocked bullets get an icon, and the shown power is the sum of their powers.
         var listBullet = Config.CfgBullet.listAll;
@@ -155,14 +155,14 @@ public class GamePanel : UI.UIScene
                 continue;
             }
 
-            var go = GameObject.Instantiate(temp);
+            var go = GameObject.Instantiate(goBulletIconClone);
             go.SetActive(true);
-            go.transform.SetParent(temp.transform.parent);
+            go.transform.SetParent(goBulletIconClone.transform.parent);
             go.transform.localScale = Vector3.one;
             go.transform.localPosition = Vector3.zero;
 
-            var Img = go.GetComponent<Image>();
-            Img.overrideSprite = Singleton<ResManager>.Instance.GetSprite("Bullet/" + listBullet[i].icon);
+            var img = go.GetComponent<Image>();
+            img.overrideSprite = Singleton<ResManager>.Instance.GetSprite("Bullet/" + listBullet[i].icon);
 
             totalPower += GameMath.GetBulletPower(listBullet[i]);
         }

@@ -14,31 +14,31 @@ public class LevelPausePanel : UI.UIScene
     {
         rootTransform.sizeDelta = new Vector2(750, Mathf.Max(1334, Singleton<UI.UIManager>.Instance.fullScreenSize.y));
 
-        var btn1 = rootTransform.Find("Group/Btn/Btn1").GetComponent<Button>();
-        btn1.onClick.AddListener(Btn1Click);
+        var btnRestart = rootTransform.Find("Group/Btn/Btn1").GetComponent<Button>();
+        btnRestart.onClick.AddListener(BtnRestartClick);
 
-        var btn2 = rootTransform.Find("Group/Btn/Btn2").GetComponent<Button>();
-        btn2.onClick.AddListener(Btn2Click);
+        var btnQuit = rootTransform.Find("Group/Btn/Btn2").GetComponent<Button>();
+        btnQuit.onClick.AddListener(BtnQuitClick);
 
-        var btn3 = rootTransform.Find("Group/Btn/Btn3").GetComponent<Button>();
-        btn3.onClick.AddListener(Btn3Click);
+        var btnSound = rootTransform.Find("Group/Btn/Btn3").GetComponent<Button>();
+        btnSound.onClick.AddListener(BtnSoundClick);
 
-        var btn4 = rootTransform.Find("Group/Btn/Btn4").GetComponent<Button>();
-        btn4.onClick.AddListener(Btn4Click);
+        var btnContinue = rootTransform.Find("Group/Btn/Btn4").GetComponent<Button>();
+        btnContinue.onClick.AddListener(BtnContinueClick);
 
 
-        var txt3 = rootTransform.Find("Group/Btn/Btn3/Text").GetComponent<Text>();
+        var txtSound = rootTransform.Find("Group/Btn/Btn3/Text").GetComponent<Text>();
         if (SoundSystem.Instance.isMuted)
         {
-            txt3.text = "开启声音";
+            txtSound.text = "开启声音";
         }
         else
         {
-            txt3.text = "关闭声音";
+            txtSound.text = "关闭声音";
         }
     }
 
-    private void Btn1Click()
+    private void BtnRestartClick()
     {
         // 重置
         Singleton<GameManager>.Instance.ResetLevelData();
@@ -47,7 +47,7 @@ public class LevelPausePanel : UI.UIScene
         Singleton<UI.UIManager>.Instance.CloseScene(this);
     }
 
-    private void Btn2Click()
+    private void BtnQuitClick()
     {
         //退出
         var panel = Singleton<UI.UIManager>.Instance.FindOrOpenScene<MainPanel>();
@@ -61,17 +61,17 @@ public class LevelPausePanel : UI.UIScene
         SoundSystem.Instance.PlayUI("button_02");
     }
 
-    private void Btn3Click()
+    private void BtnSoundClick()
     {
-        // The sound toggle passes false when sound is on and true when muted, so Mute's argument
-        // works against its name. On unmute the game music restarts.
+        // The sound toggle turns sound off when it is on and back on when muted; on unmute the
+        // game music restarts.
         if (!SoundSystem.Instance.isMuted)
         {
-            SoundSystem.Instance.Mute(false);
+            SoundSystem.Instance.SetSoundOn(false);
         }
         else
         {
-            SoundSystem.Instance.Mute(true);
+            SoundSystem.Instance.SetSoundOn(true);
             SoundSystem.Instance.PlayBGMusic("Bgm02");
         }
 
@@ -81,7 +81,7 @@ public class LevelPausePanel : UI.UIScene
         Singleton<UI.UIManager>.Instance.CloseScene(this);
     }
 
-    private void Btn4Click()
+    private void BtnContinueClick()
     {
         Singleton<UI.UIManager>.Instance.CloseScene(this);
 

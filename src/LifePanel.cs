@@ -19,8 +19,8 @@ public class LifePanel : UI.UIScene
     {
         rootTransform.sizeDelta = new Vector2(750, Mathf.Max(1334, Singleton<UI.UIManager>.Instance.fullScreenSize.y));
 
-        var btnDAOJU = rootTransform.Find("Group/BtnClose").GetComponent<Button>();
-        btnDAOJU.onClick.AddListener(BtnCloseClick);
+        var btnClose = rootTransform.Find("Group/BtnClose").GetComponent<Button>();
+        btnClose.onClick.AddListener(BtnCloseClick);
 
         var btnUp = rootTransform.Find("Group/BtnUp").GetComponent<Button>();
         btnUp.onClick.AddListener(BtnUpClick);

@@ -63,8 +63,8 @@ public class ResultPanel : UIScene {
         winSprite.gameObject.SetActive (!(mgr.currLevelWallHP == 0));
 
         for (int i = 1; i <= 3; i++) {
-            Transform star1Trans = rootTransform.Find ("Group/Star" + i + "/Star");
-            listStar.Add (star1Trans.gameObject);
+            Transform starTrans = rootTransform.Find ("Group/Star" + i + "/Star");
+            listStar.Add (starTrans.gameObject);
             listStar[i-1].SetActive (false);
         }
 			

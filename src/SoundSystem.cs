@@ -78,7 +78,7 @@ public class SoundSystem : Singleton<SoundSystem>
     /// <summary>
     /// 参数为false时静音，为true时开启声音
     /// </summary>
-    public void Mute(bool on)
+    public void SetSoundOn(bool on)
     {
         isMuted = !on;
         foreach (AudioSource source in sources)

@@ -40,22 +40,22 @@ namespace Network
             {
                 if (value != _buffer.Length)
                 {
-                    byte[] destinationArray2 = new byte[value];
+                    byte[] newBuffer = new byte[value];
                     if (Length > 0)
                     {
                         if (this._head < this._tail)
                         {
-                            Buffer.BlockCopy(this._buffer, this._head, destinationArray2, 0, this.Length);
+                            Buffer.BlockCopy(this._buffer, this._head, newBuffer, 0, this.Length);
                         }
                         else
                         {
-                            Buffer.BlockCopy(this._buffer, this._head, destinationArray2, 0, this._buffer.Length - this._head);
-                            Buffer.BlockCopy(this._buffer, 0, destinationArray2, this._buffer.Length - this._head, this._tail);
+                            Buffer.BlockCopy(this._buffer, this._head, newBuffer, 0, this._buffer.Length - this._head);
+                            Buffer.BlockCopy(this._buffer, 0, newBuffer, this._buffer.Length - this._head, this._tail);
                         }
                     }
                     _head = 0;
                     _tail = this.Length;
-                    this._buffer = destinationArray2;
+                    this._buffer = newBuffer;
                 }
             }
         }
