@@ -83,7 +83,6 @@ public class BulletPanel : UIScene
             subGo = go.transform.Find("Btn3").gameObject;
             listGoBtnLocked.Add(subGo);
             // Btn3 gets no listener; it only shows the unlock day.
-            Button btn3 = subGo.GetComponent<Button>();
 
             // Activated before reparenting because the template itself is inactive and clones
             // start inactive.

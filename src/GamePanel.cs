@@ -224,7 +224,7 @@ public class GamePanel : UI.UIScene
 
         pause = true;
         line.Clear();
-        var panel = Singleton<UI.UIManager>.Instance.FindOrOpenScene<LevelPausePanel>();
+        Singleton<UI.UIManager>.Instance.FindOrOpenScene<LevelPausePanel>();
     }
 
     public void ShowWallHurt(int damage)

@@ -74,7 +74,7 @@ public class MainPanel : UIScene {
 
 
         for (int i = 1; i <= 6; i++) {
-            listBag.Add (rootTransform.Find ("DownPlane/" + "Box" + i).gameObject);
+            listBag.Add (rootTransform.Find ("DownPlane/Box" + i).gameObject);
         }
         goBulletRedPoint = rootTransform.Find ("DownPlane/BtnGroup/BtnBullet/newPoint").gameObject;
 

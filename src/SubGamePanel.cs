@@ -118,16 +118,15 @@ public class SubGamePanel : UIScene
             pause = false;
             if (isOk)
             {
-                int needMoney_2 = 400;
                 // Gold is checked only after confirmation, so nothing is charged or granted when
                 // the player cannot afford it.
-                if (GameManager.Instance.goldNum < needMoney_2)
+                if (GameManager.Instance.goldNum < needMoney)
                 {
-                    SysInfoPanel.OpenWith("爱心不足，需要" + needMoney_2, 1f);
+                    SysInfoPanel.OpenWith("爱心不足，需要" + needMoney, 1f);
                     return;
                 }
                 GameManager.Instance.sgRemainStep += 10;
-                GameManager.Instance.goldNum -= needMoney_2;
+                GameManager.Instance.goldNum -= needMoney;
                 // Both balances are changed before the single save, so the stored steps and gold
                 // stay consistent with each other.
                 GameManager.Instance.SaveData();

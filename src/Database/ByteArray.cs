@@ -300,7 +300,7 @@ namespace Database
             var num1 = num;
             while (b != num)
             {
-                b = (int)_bt[position];
+                b = _bt[position];
                 position++;
                 num = b & 0x7F;
                 num1 |= num << (((7 * (i - 1)) + 6));
@@ -321,16 +321,14 @@ namespace Database
 
         public float Read_float()
         {
-            var v = (float)Read_int() * 0.001f;
-            return v;
+            return Read_int() * 0.001f;
         }
 
         public long Read_long()
         {
             long high = Read_int();
             long low = Read_int();
-            long v = high * MAX_EXCEL_INT + low;
-            return v;
+            return high * MAX_EXCEL_INT + low;
         }
 
         public string Read_string()
@@ -360,8 +358,7 @@ namespace Database
             var _vx = Read_float();
             var _vy = Read_float();
             var _vz = Read_float();
-            var v = new Vector3(_vx, _vy, _vz);
-            return v;
+            return new Vector3(_vx, _vy, _vz);
         }
 
         public int[] Read_int_array()

@@ -74,7 +74,7 @@ namespace Network
 		{
 			base.Read(m_buffer, 0, 8);
 			fixed (Byte* pBuf = m_buffer)
-				return (UInt64)(*(UInt64*)pBuf);
+				return *(UInt64*)pBuf;
 		}
 	}
 }
