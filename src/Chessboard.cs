@@ -13,21 +13,21 @@ public class Chessboard
     /// <summary>
     /// 检查合成时一条线上单元格的临时存储
     /// </summary>
-    ChessboardCell[] arrCheck = new ChessboardCell[4];
+    ChessboardCell[] arrCheck = new ChessboardCell[GameMath.ChessboardSize];
 
     public Chessboard(string data)
     {
         // Array index is row*4+col only at construction; after GenNewCell the index no longer
         // matches the position.
         arrCell = new ChessboardCell[16];
-        for (int row = 0; row < 4; row++)
+        for (int row = 0; row < GameMath.ChessboardSize; row++)
         {
-            for (int col = 0; col < 4; col++)
+            for (int col = 0; col < GameMath.ChessboardSize; col++)
             {
                 ChessboardCell cell = new ChessboardCell();
                 cell.row = row;
                 cell.col = col;
-                arrCell[row * 4 + col] = cell;
+                arrCell[row * GameMath.ChessboardSize + col] = cell;
             }
         }
         bool succeed = InitFromStrData(data);
@@ -47,12 +47,12 @@ public class Chessboard
             if (arrStrData.Length >= 16) {
                 succeed = true;
 
-                for (int row = 0; row < 4; row++)
+                for (int row = 0; row < GameMath.ChessboardSize; row++)
                 {
-                    for (int col = 0; col < 4; col++)
+                    for (int col = 0; col < GameMath.ChessboardSize; col++)
                     {
                         ChessboardCell cell = GetChessboardCell(row, col);
-                        string[] arrStrCell = arrStrData[row * 4 + col].Split(',');
+                        string[] arrStrCell = arrStrData[row * GameMath.ChessboardSize + col].Split(',');
                         // A malformed entry throws here rather than falling back to a random
                         // board.
                         cell.type = int.Parse(arrStrCell[0]);
@@ -70,9 +70,9 @@ public class Chessboard
     /// </summary>
     public string GetStringData() {
         sb.Length = 0;
-        for (int row = 0; row < 4; row++) 
+        for (int row = 0; row < GameMath.ChessboardSize; row++) 
         {
-            for (int col = 0; col < 4; col++)
+            for (int col = 0; col < GameMath.ChessboardSize; col++)
             {
                 ChessboardCell cell = GetChessboardCell(row, col);
                 sb.Insert(sb.Length, cell.type);
@@ -112,7 +112,7 @@ public class Chessboard
         {
             ChessboardCell cell = arrCell[i];
             // Type is one of 0, 1 or 2.
-            cell.type = Random.Range(0, 1000) % 3;
+            cell.type = Random.Range(0, 1000) % GameMath.ChessboardCellTypeCount;
             cell.level = 1;
         }
     }
@@ -124,8 +124,8 @@ public class Chessboard
     /// <returns></returns>
     public ChessboardCell GetCell(int pos)
     {
-        int row = pos / 4;
-        int col = pos % 4;
+        int row = pos / GameMath.ChessboardSize;
+        int col = pos % GameMath.ChessboardSize;
         return GetChessboardCell(row, col);
     }
 
@@ -147,7 +147,7 @@ public class Chessboard
         // Scans every line of length 3 or 4: columns, rows and both diagonals. Diagonals starting
         // on the top row or at column 0 / column 3 give lengths 3 and 4.
         bool hasMerge = false;
-        for (int col = 0; col < 4; col++)
+        for (int col = 0; col < GameMath.ChessboardSize; col++)
         {
             if (FillArrCheck(0, col, 1, 0) && CanArrCheckMerge())
             {
@@ -194,24 +194,24 @@ public class Chessboard
     /// shorter than 3 cells cannot merge.
     /// </summary>
     private bool FillArrCheck(int row, int col, int dirRow, int dirCol) {
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < GameMath.ChessboardSize; i++)
         {
             arrCheck[i] = null;
         }
         int nextRow;
         int nextCol;
         int count = 0;
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < GameMath.ChessboardSize; i++)
         {
             nextRow = row + dirRow * i;
             nextCol = col + dirCol * i;
-            if (nextRow >= 4 || nextCol >= 4 || nextRow < 0 || nextCol < 0) {
+            if (nextRow >= GameMath.ChessboardSize || nextCol >= GameMath.ChessboardSize || nextRow < 0 || nextCol < 0) {
                 break;
             }
             arrCheck[i] = GetChessboardCell(nextRow, nextCol);
             count++;
         }
-        return count >= 3;
+        return count >= GameMath.CanMergeCount;
     }
 
     /// <summary>
@@ -220,16 +220,16 @@ public class Chessboard
     /// </summary>
     private bool CanArrCheckMerge() {
         int canMergeCount = 1;
-        for (int i = 1; i < 4; i++)
+        for (int i = 1; i < GameMath.ChessboardSize; i++)
         {
             if (arrCheck[i] == null) {
                 break;
             }
             if (arrCheck[i].type != arrCheck[i - 1].type ||
                 arrCheck[i].level != arrCheck[i - 1].level ||
-                arrCheck[i].level >= 5)
+                arrCheck[i].level >= GameMath.ChessboardCellMaxLevel)
             {
-                if (canMergeCount < 3)
+                if (canMergeCount < GameMath.CanMergeCount)
                 {
                     for (int k = 0; k < i; k++)
                     {
@@ -238,7 +238,7 @@ public class Chessboard
                     canMergeCount = 1;
                 }
                 else {
-                    for (int k = i; k < 4; k++)
+                    for (int k = i; k < GameMath.ChessboardSize; k++)
                     {
                         arrCheck[k] = null;
                     }
@@ -251,7 +251,7 @@ public class Chessboard
             }
         }
 
-        return canMergeCount >= 3;
+        return canMergeCount >= GameMath.CanMergeCount;
     }
 
     private void SetArrCheckMergeFlag() {
@@ -261,7 +261,7 @@ public class Chessboard
         {
             return;
         }
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < GameMath.ChessboardSize; i++)
         {
             var cell = arrCheck[i];
             if (cell == null) {
@@ -288,7 +288,7 @@ public class Chessboard
     /// <returns></returns>
     private ChessboardCell GetArrCheckUpgradeCell() {
         //优先已有标记的单元格
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < GameMath.ChessboardSize; i++)
         {
             if (arrCheck[i] != null && arrCheck[i].mergeFlag > -1)
             {
@@ -297,7 +297,7 @@ public class Chessboard
         }
 
         //其次特殊单元格
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < GameMath.ChessboardSize; i++)
         {
             if (arrCheck[i] != null && arrCheck[i].specialCell) {
                 return arrCheck[i];
@@ -305,7 +305,7 @@ public class Chessboard
         }
         
         //最后选择第一个
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < GameMath.ChessboardSize; i++)
         {
             if (arrCheck[i] != null)
             {
@@ -337,13 +337,13 @@ public class Chessboard
     public void GenNewCell() {
         // Row-major from the top, so each removed cell is refilled at row 0 while the cells above
         // it move down one row.
-        for (int i = 0; i < 4; i++) {
-            for (int j = 0; j < 4; j++) {
+        for (int i = 0; i < GameMath.ChessboardSize; i++) {
+            for (int j = 0; j < GameMath.ChessboardSize; j++) {
                 var cell = GetChessboardCell(i, j);
                 if (cell.mergeFlag == 0) {
                     cell.level = 1;
                     cell.exPower = 0;
-                    cell.type = Random.Range(0, 1000) % 3;
+                    cell.type = Random.Range(0, 1000) % GameMath.ChessboardCellTypeCount;
 
                     //上方的单元格均下降一行
                     for (int down = i - 1; down >= 0; down--)

@@ -175,8 +175,7 @@ public static class GameMath
     /// <returns></returns>
     public static int GetNeedCreateBulletNum()
     {
-        // Three bullets per unlocked type. The literal 3 matches FireBulletNum.
-        return GameManager.Instance.listUnlockBullet.Count * 3;
+        return GameManager.Instance.listUnlockBullet.Count * FireBulletNum;
     }
 
     /// <summary>

@@ -455,17 +455,17 @@ public class GamePanel : UI.UIScene
     // 检测子弹是否撞击发射区域而改变方向
     public void TestBulletZoneReflect(Bullet bullet)
     {
-        // 30 is the bullet radius. Reflects only when the bullet is moving toward the wall it
-        // touches, so it cannot bounce twice against the same side. The bottom edge is not
-        // checked, so bullets leave the zone there.
-        if (bullet.pos.x + 30 >= zoneMax.x && bullet.dir.x > 0 ||
-            bullet.pos.x - 30 <= zoneMin.x && bullet.dir.x < 0)
+        // Reflects only when the bullet is moving toward the wall it touches, so it cannot bounce
+        // twice against the same side. The bottom edge is not checked, so bullets leave the zone
+        // there.
+        if (bullet.pos.x + Bullet.RADIUS >= zoneMax.x && bullet.dir.x > 0 ||
+            bullet.pos.x - Bullet.RADIUS <= zoneMin.x && bullet.dir.x < 0)
         {
             bullet.dir.x = -bullet.dir.x;
 
             bullet.AddSpeedOnHit();
         }
-        else if (bullet.pos.y + 30 >= zoneMax.y && bullet.dir.y > 0)
+        else if (bullet.pos.y + Bullet.RADIUS >= zoneMax.y && bullet.dir.y > 0)
         {
             bullet.dir.y = -bullet.dir.y;
 
@@ -479,7 +479,7 @@ public class GamePanel : UI.UIScene
         for (int i = 0; i < listMonsters.Count; i++)
         {
             if (listMonsters[i].blood > 0 &&
-                Vector2.Distance(listMonsters[i].pos, bullet.pos) <= listMonsters[i].radius + 30)
+                Vector2.Distance(listMonsters[i].pos, bullet.pos) <= listMonsters[i].radius + Bullet.RADIUS)
             {
                 // Skips monsters the bullet is already moving away from, so a bullet that just
                 // bounced is not hit again while it still overlaps.
@@ -522,7 +522,7 @@ public class GamePanel : UI.UIScene
     {
         for (int j = 0; j < listMonsters.Count; j++)
         {
-            if (Vector2.Distance(listMonsters[j].pos, pos) <= listMonsters[j].radius + 30f)
+            if (Vector2.Distance(listMonsters[j].pos, pos) <= listMonsters[j].radius + Bullet.RADIUS)
             {
                 return true;
             }

@@ -301,12 +301,12 @@ public class MainPanel : UIScene {
     private void BtnMoneyClick () {
         // The reward is paid only if ShowInterstitialAds reports the ad was shown; otherwise a
         // retry message appears and no gold is added.
-        ConfirmPanel.OpenWith ("去观看一次广告，换取" + 200 + "爱心", (b) => {
+        ConfirmPanel.OpenWith ("去观看一次广告，换取" + GameMath.WatchAdAddGoldNum + "爱心", (b) => {
             if (b) {
                 if (!AdMobUtil.ShowInterstitialAds ()) {
                     SysInfoPanel.OpenWith ("广告未加载成功。。。请稍后再试", 2.0f);
                 } else {
-                    GameManager.Instance.goldNum += 200;
+                    GameManager.Instance.goldNum += GameMath.WatchAdAddGoldNum;
                     GameManager.Instance.SaveData ();
                     this.UpdateInfo ();
                 }

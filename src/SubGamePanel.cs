@@ -13,7 +13,7 @@ public class SubGamePanel : UIScene
     /// One display slot per board cell. Slot i is bound to child "Group/Image(i+1)", so the prefab
     /// must contain Image1 to Image16.
     /// </summary>
-    private CellShow[] arrCellShow = new CellShow[4 * 4];
+    private CellShow[] arrCellShow = new CellShow[GameMath.ChessboardSize * GameMath.ChessboardSize];
 
     private Text txtPower;
 
@@ -113,7 +113,7 @@ public class SubGamePanel : UIScene
         int needMoney = 400;
         // Input is paused while the dialog is open. The callback clears the pause before anything
         // else, so a refusal or a shortage still unlocks the panel.
-        ConfirmPanel.OpenWith("是否花费" + needMoney + "爱心换" + 10 + "训练点？", (bool isOk) =>
+        ConfirmPanel.OpenWith("是否花费" + needMoney + "爱心换" + GameMath.SGStepSellNumOnce + "训练点？", (bool isOk) =>
         {
             pause = false;
             if (isOk)
@@ -125,7 +125,7 @@ public class SubGamePanel : UIScene
                     SysInfoPanel.OpenWith("爱心不足，需要" + needMoney, 1f);
                     return;
                 }
-                GameManager.Instance.sgRemainStep += 10;
+                GameManager.Instance.sgRemainStep += GameMath.SGStepSellNumOnce;
                 GameManager.Instance.goldNum -= needMoney;
                 // Both balances are changed before the single save, so the stored steps and gold
                 // stay consistent with each other.
